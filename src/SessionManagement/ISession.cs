@@ -1,0 +1,7 @@
+namespace QuaneRen.MP2003.CommonUnits.SessionManagement
+{
+    public interface ISession
+    {
+        TGateway GetGateway<TGateway>();
+    }
+}
