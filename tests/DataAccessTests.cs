@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using QuaneRen.MP2003.CommonUnits.DataAccess;
 using Xunit;
@@ -6,6 +7,8 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
 {
    public class DataAccessTests
    {
+      const string NotOpen = "Data Provider закрыт";
+
       [Fact]
       public void ContextCreatesInsertsAndReadsBackAfterCommit()
       {
@@ -25,6 +28,152 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
             Assert.Equal(1, after.Rows.Count);
             Assert.Equal("first", after.Rows[0]["NAME"]);
          }
+      }
+
+      [Fact]
+      public void ProviderConnectsQueriesAndEndsTransactions()
+      {
+         Database.CreateTable("T_PROVIDER", 1, "a", 0, 2, "b", 0, 3, "c", 0);
+         DbDataProvider provider = new DbDataProvider(Database.Parameters());
+         provider.Connect();
+         Assert.True(provider.IsConnected);
+         Assert.Equal("Data Provider уже открыт", Assert.Throws<MPDataProviderException>(() => provider.Connect()).Message);
+
+         Assert.Equal(2, provider.ExecSql(Database.Query("SELECT * FROM T_PROVIDER"), 2).Rows.Count);
+         Assert.Equal(3, provider.ExecSql(Database.Query("SELECT * FROM T_PROVIDER")).Rows.Count);
+         Assert.True(provider.TableExists("T_PROVIDER"));
+         Assert.False(provider.TableExists("T_ABSENT"));
+         Assert.Throws<MPDataProviderException>(() => provider.ExecNonQuery(Database.Query("INSERT INTO T_ABSENT VALUES (1)")));
+
+         provider.OpenTransaction();
+         Assert.True(provider.IsInTransaction);
+         provider.ExecNonQuery(Database.Query("DELETE FROM T_PROVIDER WHERE ID = ?", 1));
+         provider.RollbackTransaction();
+         Assert.False(provider.IsInTransaction);
+         provider.OpenTransaction();
+         provider.ExecNonQuery(Database.Query("DELETE FROM T_PROVIDER WHERE ID = ?", 2));
+         provider.CommitTransaction();
+         Assert.Equal(2L, Convert.ToInt64(provider.GetScalar(Database.Query("SELECT COUNT(*) FROM T_PROVIDER WHERE ID IN (?, ?)", 1, 3))));
+         Assert.Equal(0L, Convert.ToInt64(provider.GetScalar(Database.Query("SELECT COUNT(*) FROM T_PROVIDER WHERE ID = ?", 2))));
+
+         provider.Disconnect();
+         Assert.False(provider.IsConnected);
+      }
+
+      [Fact]
+      public void ProviderSavesAddedChangedAndDeletedRowsOfASchemaTable()
+      {
+         Database.CreateTable("T_SAVED");
+         DbDataProvider provider = new DbDataProvider(Database.Parameters());
+         provider.Connect();
+         DataTable table = provider.GetDirSchema("T_SAVED");
+         Assert.Equal("T_SAVED", table.TableName);
+         Assert.Equal(0, table.Rows.Count);
+         Assert.Equal(3, table.Columns.Count);
+         Assert.Equal("ID", table.PrimaryKey[0].ColumnName, true);
+
+         table.Rows.Add(1, "one", 0);
+         table.Rows.Add(2, "two", 0);
+         provider.UpdateDir(table);
+         table.Rows[0]["NAME"] = "uno";
+         table.Rows[1].Delete();
+         provider.UpdateDir(table);
+
+         DataTable saved = provider.ExecSql(Database.Query("SELECT ID, NAME FROM T_SAVED"));
+         provider.Disconnect();
+         Assert.Equal(1, saved.Rows.Count);
+         Assert.Equal("uno", saved.Rows[0]["NAME"]);
+      }
+
+      [Fact]
+      public void ProviderWithoutConnectionThrowsNotOpen()
+      {
+         DbDataProvider provider = new DbDataProvider(Database.Parameters());
+         Action[] calls =
+         {
+            () => provider.OpenTransaction(), () => provider.CommitTransaction(), () => provider.RollbackTransaction(),
+            () => provider.IsInTransaction.ToString(), () => provider.ExecSql(Database.Query("SELECT 1"), 1),
+            () => provider.ExecSql(Database.Query("SELECT 1")), () => provider.UpdateDir(new DataTable("T_SAVED")),
+            () => provider.ExecNonQuery(Database.Query("SELECT 1")), () => provider.GetScalar(Database.Query("SELECT 1")),
+            () => provider.GetDirSchema("T_SAVED"), () => provider.TableExists("T_SAVED")
+         };
+         foreach (Action call in calls)
+         {
+            Assert.Equal(NotOpen, Assert.Throws<MPDataProviderException>(call).Message);
+         }
+      }
+
+      [Fact]
+      public void NestedContextsShareOneTransactionThatTheRootCommits()
+      {
+         Database.CreateTable("T_UNIT");
+         DbContextManager manager = Database.CreateManager();
+         using (IDbAccessContext root = manager.CreateContext())
+         {
+            using (IDbAccessContext nested = manager.CreateContext())
+            {
+               nested.ExecNonQuery(Database.Query("INSERT INTO T_UNIT (ID, NAME) VALUES (?, ?)", 1, "nested"));
+            }
+            Assert.True(manager.TransactionManager.IsInTransaction);
+            Assert.Equal(0L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM T_UNIT")));
+            root.ExecNonQuery(Database.Query("INSERT INTO T_UNIT (ID, NAME) VALUES (?, ?)", 2, "root"));
+         }
+         Assert.False(manager.ConnectionManager.IsConnected);
+         Assert.Equal(2L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM T_UNIT")));
+      }
+
+      [Fact]
+      public void FailureInANestedContextRollsTheWholeBack()
+      {
+         Database.CreateTable("T_UNDONE");
+         DbContextManager manager = Database.CreateManager();
+         using (IDbAccessContext root = manager.CreateContext())
+         {
+            root.ExecNonQuery(Database.Query("INSERT INTO T_UNDONE (ID, NAME) VALUES (?, ?)", 1, "root"));
+            using (IDbAccessContext nested = manager.CreateContext())
+            {
+               Assert.Throws<MPDataProviderException>(() => nested.ExecSql(Database.Query("SELECT * FROM T_ABSENT")));
+               Assert.True(nested.NeedToRollback);
+               Assert.Throws<ArgumentOutOfRangeException>(() => nested.NeedToRollback = false);
+            }
+            Assert.False(root.NeedToRollback);
+         }
+         Assert.Equal(0L, Convert.ToInt64(Database.Scalar("SELECT COUNT(*) FROM T_UNDONE")));
+      }
+
+      [Fact]
+      public void WithoutAutoconnectTheCallerOwnsTheConnection()
+      {
+         DbContextManager manager = Database.CreateManager(false);
+         Assert.Equal(NotOpen, Assert.Throws<MPDataProviderException>(() => manager.CreateContext()).Message);
+
+         manager.ConnectionManager.Connect();
+         using (IDbAccessContext context = manager.CreateContext())
+         {
+            Assert.Equal(1, Convert.ToInt32(context.GetScalar(Database.Query("SELECT 1"))));
+         }
+         Assert.True(manager.ConnectionManager.IsConnected);
+         Assert.False(manager.TransactionManager.IsInTransaction);
+         manager.ConnectionManager.Disconnect();
+      }
+
+      [Fact]
+      public void KeysAreReservedInOrderOnTheirOwnConnection()
+      {
+         Database.CreateTable("T_KEYED", 10, "ten", 0);
+         DbPrimaryKeyHolder holder = new DbPrimaryKeyHolder(Database.Parameters());
+         Assert.Equal(1, holder.ReservePK("T_KEYED", "ID"));
+         Assert.Equal(new[] { 2, 3, 4 }, holder.ReservePK("T_KEYED", "ID", 3));
+         Assert.Throws<MPDataProviderException>(() => holder.ReservePK("T_KEYED", "NAME"));
+
+         holder.SyncKeys();
+         DbContextManager manager = Database.CreateManager();
+         using (IDbAccessContext context = manager.CreateContext())
+         {
+            Assert.Equal(11, context.ReservePK("T_KEYED", "ID"));
+            context.NeedToRollback = true;
+         }
+         Assert.Equal(12, holder.ReservePK("T_KEYED", "ID"));
       }
    }
 }
