@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using QuaneRen.MP2003.CommonUnits.DataAccess;
+using QuaneRen.MP2003.Globals;
 using Xunit;
 
 namespace QuaneRen.MP2003.CommonUnits.Tests
@@ -174,6 +175,26 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
             context.NeedToRollback = true;
          }
          Assert.Equal(12, holder.ReservePK("T_KEYED", "ID"));
+      }
+         [Fact]
+      public void ConnectionParametersCarryTheTypeByName()
+      {
+         DBParam dbParam = new DBParam();
+         dbParam.DBName = "db";
+         dbParam.ServerLocation = "server";
+         dbParam.DBType = DBType.MSSQL2005;
+         dbParam.Login = "login";
+         dbParam.Password = "secret";
+         System.Collections.Hashtable parameters = ConnectionParametersHelper.CreateConnectionParameters(dbParam);
+         Assert.Equal(new object[] { "db", "server", "login", "secret", "MSSQL2005" },
+            new[] { parameters[DBConst.dbName], parameters[DBConst.srvLocation], parameters[DBConst.login], parameters[DBConst.psw], parameters[DBConst.dbType] });
+         Assert.Throws<ArgumentNullException>(() => ConnectionParametersHelper.CreateConnectionParameters("db", "server", DBType.ODBC, "login", null));
+
+         foreach (DBType dbType in Enum.GetValues(typeof(DBType)))
+         {
+            Assert.Equal(dbType, ConnectionParametersHelper.GetDbTypeFromString(dbType.ToString()));
+         }
+         Assert.Throws<ArgumentException>(() => ConnectionParametersHelper.GetDbTypeFromString("odbc"));
       }
    }
 }

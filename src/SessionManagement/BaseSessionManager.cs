@@ -21,10 +21,11 @@ namespace QuaneRen.MP2003.CommonUnits.SessionManagement
 
         public virtual void OpenSession(BaseSession session)
         {
-            // The close handler throws if the closing session is not in the list.
-            session.OnClosed += new EventHandler(session_OnClosed);
+            OnOpeningSession(session);
             // Open throws for a session that is already open, and then the session is not added.
             session.Open();
+            // The close handler throws if the closing session is not in the list.
+            session.OnClosed += new EventHandler(session_OnClosed);
             openedSessions.Add(session);
 
             if (OnSessionOpened != null)
