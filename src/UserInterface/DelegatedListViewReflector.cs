@@ -12,10 +12,7 @@ namespace QuaneRen.MP2003.CommonUnits.UserInterface
     {
         public delegate ListViewItem ListViewReflectHandler(T item);
 
-        /// <summary>
-        /// The constructor is private, so only code inside this class can create instances.
-        /// </summary>
-        private DelegatedListViewReflector( ListView listView, ICollection<T> items, ListViewReflectHandler reflectHandler )
+        public DelegatedListViewReflector( ListView listView, ICollection<T> items, ListViewReflectHandler reflectHandler )
             : base(listView, items)
         {
             if ( reflectHandler == null ) throw new ArgumentNullException( "reflectHandler" );
