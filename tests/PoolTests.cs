@@ -8,11 +8,19 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
    public class Resource
    {
       public bool Disposed;
+      public bool DisposedInBackground;
    }
 
    public class ResourcePool : LeasePool<Resource>
    {
       public int Created;
+      public int Leases;
+
+      public override Resource LeaseItem()
+      {
+         Leases++;
+         return base.LeaseItem();
+      }
 
       protected override Resource CreateNewItem()
       {
@@ -22,6 +30,7 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
 
       protected override void DisposeItem(Resource item)
       {
+         item.DisposedInBackground = Thread.CurrentThread.IsBackground;
          item.Disposed = true;
       }
    }
@@ -56,12 +65,30 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
          Assert.True(waiter.Join(2000));
          Assert.Same(first, second);
          Assert.Equal(1, pool.Created);
+         Assert.Equal(2, pool.Leases);
 
          Assert.Throws<PoolException>(() => pool.ReleaseItem(new Resource()));
          Assert.Throws<PoolException>(() => pool.RemoveFromIdleItems(second));
          pool.RemoveFromItemsInUse(second);
          Assert.True(second.Disposed);
          Assert.Equal(0, pool.ItemsInUseCount);
+      }
+
+      [Fact]
+      public void DisposedPoolFreesItemsReturnedLaterOnABackgroundThread()
+      {
+         ResourcePool pool = new ResourcePool();
+         Resource leased = pool.LeaseItem();
+         pool.Dispose();
+         Assert.False(leased.Disposed);
+
+         pool.ReleaseItem(leased);
+         for (int i = 0; i < 100 && !leased.Disposed; i++)
+         {
+            Thread.Sleep(20);
+         }
+         Assert.True(leased.Disposed);
+         Assert.True(leased.DisposedInBackground);
       }
 
       [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using QuaneRen.Globals;
 
 namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
 {
@@ -88,26 +89,27 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
 
         public virtual T LeaseItem()
         {
-            lock (itemsListsLocker)
+            while (true)
             {
-                if (idleItems.Count > 0)
+                lock (itemsListsLocker)
                 {
-                    T item = idleItems.Pop();
-                    itemsInUse.Add(item);
-                    return item;
+                    if (idleItems.Count > 0)
+                    {
+                        T item = idleItems.Pop();
+                        itemsInUse.Add(item);
+                        return item;
+                    }
+                    if (itemsInUse.Count < poolSize)
+                    {
+                        T item = CreateNewItem();
+                        itemsInUse.Add(item);
+                        return item;
+                    }
                 }
-                if (itemsInUse.Count < poolSize)
-                {
-                    T item = CreateNewItem();
-                    itemsInUse.Add(item);
-                    return item;
-                }
+                // Waits outside the lock so releasers can get in; on timeout it simply tries again,
+                // so a full pool blocks until some item comes back.
+                autoEvent.WaitOne(timeoutForLeaseWait, false);
             }
-            // Waits outside the lock so releasers can get in; on timeout it simply tries again, so
-            // a full pool blocks until some item comes back.
-            autoEvent.WaitOne(timeoutForLeaseWait, false);
-            // Recursion per wait period; a long wait grows the stack by one frame each time.
-            return LeaseItem();
         }
         public virtual void ReleaseItem(T item)
         {
@@ -179,11 +181,11 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
             //Запускаем поток, который будет очищать пул от занятых в надежде на то, что они в скором времени освободятся
             Thread metod = new Thread((ThreadStart)delegate
             {
-                try
+                // Reads the lists without the lock; the loop ends once nothing is in use and
+                // nothing is idle.
+                while (itemsInUse.Count > 0 || idleItems.Count > 0)
                 {
-                    // Reads the lists without the lock; the loop ends once nothing is in use and
-                    // nothing is idle.
-                    while (itemsInUse.Count > 0 || idleItems.Count > 0)
+                    try
                     {
                         autoEvent.WaitOne(timeoutForDisposeWait, false);
                         lock (itemsListsLocker)
@@ -194,9 +196,15 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
                             }
                         }
                     }
+                    catch (Exception er)
+                    {
+                        // The item that failed is dropped; the thread goes on with the others.
+                        Log.Write(er, this);
+                    }
                 }
-                catch { }
             });
+            // A holder that never returns its item must not keep the process from exiting.
+            metod.IsBackground = true;
             metod.Start();
         }
     }
