@@ -42,6 +42,10 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
          Assert.Empty(manager.OpenedSessions);
          Assert.Equal(new[] { "OnOpening", "OnOpened True", "OnSessionOpened True", "OnClosing", "OnClosed False", "OnSessionClosed True" }, session.Calls);
          Assert.Throws<InvalidOperationException>(() => session.Close());
+
+         manager.OpenSession(session);
+         session.Close();
+         Assert.Empty(manager.OpenedSessions);
       }
    }
 }

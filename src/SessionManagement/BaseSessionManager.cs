@@ -40,6 +40,8 @@ namespace QuaneRen.MP2003.CommonUnits.SessionManagement
         private void session_OnClosed(object sender, EventArgs e)
         {
             BaseSession session = (BaseSession)sender;
+            // The next OpenSession subscribes again, so a reopened session has one handler.
+            session.OnClosed -= new EventHandler(session_OnClosed);
             // BaseSession does not override Equals, so removal matches by reference.
             if (!openedSessions.Remove(session))
             {
