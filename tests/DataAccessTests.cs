@@ -1,11 +1,36 @@
 using System;
+using System.Collections;
 using System.Data;
 using QuaneRen.MP2003.CommonUnits.DataAccess;
+using QuaneRen.MP2003.DataProviders;
 using QuaneRen.MP2003.Globals;
 using Xunit;
 
 namespace QuaneRen.MP2003.CommonUnits.Tests
 {
+   /// <summary>
+   /// A provider whose connection opens but whose transaction never begins.
+   /// </summary>
+   public class NoTransactionProvider : IDataProvider
+   {
+      public bool IsConnected { get; private set; }
+      public Hashtable ConnectionParameters { get; set; }
+      public bool IsInTransaction { get { return false; } }
+
+      public void Connect() { IsConnected = true; }
+      public void Disconnect() { IsConnected = false; }
+      public void OpenTransaction() { throw new MPDataProviderException("No transaction"); }
+      public void CommitTransaction() { throw new NotSupportedException(); }
+      public void RollbackTransaction() { throw new NotSupportedException(); }
+      public DataTable ExecSql(PrepQuery prepQuery, int topCount) { throw new NotSupportedException(); }
+      public DataTable ExecSql(PrepQuery prepQuery) { throw new NotSupportedException(); }
+      public void UpdateDir(DataTable dir) { throw new NotSupportedException(); }
+      public void ExecNonQuery(PrepQuery prepQuery) { throw new NotSupportedException(); }
+      public object GetScalar(PrepQuery prepQuery) { throw new NotSupportedException(); }
+      public DataTable GetDirSchema(string dirName) { throw new NotSupportedException(); }
+      public bool TableExists(string tableName) { throw new NotSupportedException(); }
+   }
+
    public class DataAccessTests
    {
       const string NotOpen = "Data Provider закрыт";
@@ -156,6 +181,30 @@ namespace QuaneRen.MP2003.CommonUnits.Tests
          Assert.True(manager.ConnectionManager.IsConnected);
          Assert.False(manager.TransactionManager.IsInTransaction);
          manager.ConnectionManager.Disconnect();
+      }
+
+      [Fact]
+      public void RootThatFailsToCommitOrToBeginClosesItsConnection()
+      {
+         DbContextManager manager = Database.CreateManager();
+         using (IDbAccessContext context = manager.CreateContext())
+         {
+            context.ExecNonQuery(Database.Query("DROP TABLE IF EXISTS T_DEFERRED"));
+            context.ExecNonQuery(Database.Query("CREATE TABLE T_DEFERRED (ID INTEGER UNIQUE DEFERRABLE INITIALLY DEFERRED)"));
+         }
+         IDbAccessContext failing = manager.CreateContext();
+         failing.ExecNonQuery(Database.Query("INSERT INTO T_DEFERRED (ID) VALUES (?), (?)", 1, 1));
+         Assert.Throws<MPDataProviderException>(() => failing.Dispose());
+         Assert.False(manager.ConnectionManager.IsConnected);
+         using (IDbAccessContext context = manager.CreateContext())
+         {
+            Assert.Equal(0L, Convert.ToInt64(context.GetScalar(Database.Query("SELECT COUNT(*) FROM T_DEFERRED"))));
+         }
+
+         NoTransactionProvider provider = new NoTransactionProvider();
+         DbContextManager unbegun = new DbContextManager(provider, new DbPrimaryKeyHolder(Database.Parameters()));
+         Assert.Throws<MPDataProviderException>(() => unbegun.CreateContext());
+         Assert.False(provider.IsConnected);
       }
 
       [Fact]

@@ -137,13 +137,6 @@ namespace QuaneRen.MP2003.CommonUnits.DataAccess
                   {
                      dataProvider.RollbackTransaction();
                   }
-
-                  // A disconnect happens only in autoconnect mode. Otherwise the caller owns the
-                  // connection.
-                  if (useAutoconnect)
-                  {
-                     dataProvider.Disconnect();
-                  }
                }
                finally
                {
@@ -151,6 +144,13 @@ namespace QuaneRen.MP2003.CommonUnits.DataAccess
                   // CreateContext starts a new transaction.
                   rootContext = null;
                   needToCommit = true;
+
+                  // A disconnect happens only in autoconnect mode, and also when commit or
+                  // rollback throws. Otherwise the caller owns the connection.
+                  if (useAutoconnect)
+                  {
+                     dataProvider.Disconnect();
+                  }
                }
             }
          }
@@ -187,7 +187,19 @@ namespace QuaneRen.MP2003.CommonUnits.DataAccess
                   }
                }
 
-               dataProvider.OpenTransaction();
+               try
+               {
+                  dataProvider.OpenTransaction();
+               }
+               catch
+               {
+                  // The connection opened above is closed again, so the next call can connect.
+                  if (useAutoconnect)
+                  {
+                     dataProvider.Disconnect();
+                  }
+                  throw;
+               }
                               
                // This is set only after the connection and transaction have succeeded. If they
                // fail, rootContext stays null and the next call tries again.
