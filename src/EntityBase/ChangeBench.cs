@@ -132,7 +132,7 @@ namespace QuaneRen.MP2003.CommonUnits.EntityBase {
 		/// </summary>
 		public void RemoveFromCreatedItems(T item) {
 			if (!createdItems.Remove(item))
-				throw new ArgumentOutOfRangeException("Item doesn't find in collection of created items!");
+				throw new ArgumentOutOfRangeException("item", "Item doesn't find in collection of created items!");
 		}
 	}
 }

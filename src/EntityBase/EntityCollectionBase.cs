@@ -114,15 +114,17 @@ namespace QuaneRen.MP2003.CommonUnits.EntityBase {
 		/// <param name="target"></param>
 		public virtual bool EqualsByContent(EntityCollectionBase<T> target) {
 
-			// Order is ignored and matches are not consumed, so duplicates on one side can match
-			// one item on the other, and null items on this side never match.
+			// Order is ignored and each target item matches once, so duplicates must be on both
+			// sides; null items on this side never match.
 			if (target.items.Count != this.items.Count)
 				return false;
 
+			List<T> unmatchedItems = new List<T>(target.items);
 			foreach (T thisItem in this.items) {
 				bool isSameFinded = false;
-				foreach (T targetItem in target.items) {
-					if (targetItem != null && targetItem.EqualsByContent(thisItem)) {
+				for (int i = 0; i < unmatchedItems.Count; i++) {
+					if (unmatchedItems[i] != null && unmatchedItems[i].EqualsByContent(thisItem)) {
+						unmatchedItems.RemoveAt(i);
 						isSameFinded = true;
 						break;
 					}

@@ -127,6 +127,13 @@ namespace QuaneRen.MP2003.CommonUnits.UserInterface
         private void SetListView(ListView listView)
         {
             if (listView == null) throw new ArgumentNullException("listView");
+            // The old view's events must no longer reach this reflector.
+            if (this.listView != null)
+            {
+                this.listView.SelectedIndexChanged -= new EventHandler(listView_SelectedIndexChanged);
+                this.listView.DoubleClick -= new EventHandler(listView_DoubleClick);
+                this.listView.KeyDown -= new KeyEventHandler(listView_KeyDown);
+            }
             this.listView = listView;
             this.listView.SelectedIndexChanged += new EventHandler(listView_SelectedIndexChanged);
             this.listView.DoubleClick += new EventHandler(listView_DoubleClick);

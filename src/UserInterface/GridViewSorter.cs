@@ -54,6 +54,12 @@ namespace QuaneRen.MP2003.CommonUnits.UserInterface
                 bindingSource.Position = index;
             }
 
+            // Only the sorted column shows a glyph, so another column starts ascending again.
+            foreach (DataGridViewColumn otherColumn in grid.Columns)
+            {
+                otherColumn.HeaderCell.SortGlyphDirection = SortOrder.None;
+            }
+
             if (ascending)
             {
                 column.HeaderCell.SortGlyphDirection = SortOrder.Ascending;
