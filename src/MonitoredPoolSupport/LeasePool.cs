@@ -179,7 +179,7 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
                 }
             }
             //Запускаем поток, который будет очищать пул от занятых в надежде на то, что они в скором времени освободятся
-            Thread metod = new Thread((ThreadStart)delegate
+            Thread disposingThread = new Thread((ThreadStart)delegate
             {
                 // Reads the lists without the lock; the loop ends once nothing is in use and
                 // nothing is idle.
@@ -204,8 +204,8 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
                 }
             });
             // A holder that never returns its item must not keep the process from exiting.
-            metod.IsBackground = true;
-            metod.Start();
+            disposingThread.IsBackground = true;
+            disposingThread.Start();
         }
     }
 }

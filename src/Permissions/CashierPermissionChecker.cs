@@ -23,16 +23,16 @@ namespace QuaneRen.MP2003.CommonUnits.Permissions {
 			// and that enum must share numbering.
 			CashierPermissions cashierPermission = (CashierPermissions)permission.Id;
 			// A permission absent from the map counts as denied.
-			bool flag = cashierPermissions.ContainsKey(cashierPermission) ? cashierPermissions[cashierPermission] : false;
-			if (!flag && risePermission != null) {
+			bool isGranted = cashierPermissions.ContainsKey(cashierPermission) ? cashierPermissions[cashierPermission] : false;
+			if (!isGranted && risePermission != null) {
 				Dictionary<QuaneRen.MP2003.Globals.CashDesk.CashierPermissions, bool> refreshedPermissions;
-				flag = risePermission.RisePermission(permission, cashierId, out refreshedPermissions);
+				isGranted = risePermission.RisePermission(permission, cashierId, out refreshedPermissions);
 				// A null refreshed map keeps the current one, so a denied raise leaves earlier
 				// grants in place.
 				if (refreshedPermissions != null)
 					cashierPermissions = refreshedPermissions;
 			}
-			return flag;
+			return isGranted;
 		}
 		public void DemandPermission(Permission permission) {
 			if (!Check(permission))

@@ -10,9 +10,9 @@ namespace QuaneRen.MP2003.CommonUnits.Permissions {
 
         protected List<Permission> permissions = new List<Permission>();
 
-		protected PermissionObjectBase(int id, string permissionObjetcName) {
+		protected PermissionObjectBase(int id, string permissionObjectName) {
 			this.id = id;
-			this.permissionObjectName = permissionObjetcName;
+			this.permissionObjectName = permissionObjectName;
 		}
         /// <summary>
         /// Custom permissions take this object's id and name, so only the shift tells them apart
