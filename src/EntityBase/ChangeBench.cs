@@ -61,7 +61,7 @@ namespace QuaneRen.MP2003.CommonUnits.EntityBase {
 				result.AddRange(createdItems);
 				foreach (T item in this.items) {
 					if (item.State == EntityState.Created)
-						result.Add(item as T);
+						result.Add(item);
 				}
 				return result;
 			}
@@ -72,7 +72,7 @@ namespace QuaneRen.MP2003.CommonUnits.EntityBase {
 				result.AddRange(changedItems);
 				foreach (T item in this.items) {
 					if (item.State == EntityState.Changed)
-						result.Add(item as T);
+						result.Add(item);
 				}
 				return result;
 			}
@@ -83,7 +83,7 @@ namespace QuaneRen.MP2003.CommonUnits.EntityBase {
 				result.AddRange(deletedItems);
 				foreach (T item in this.items) {
 					if (item.State == EntityState.Deleted)
-						result.Add(item as T);
+						result.Add(item);
 				}
 				return result;
 			}

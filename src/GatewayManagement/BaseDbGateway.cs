@@ -29,12 +29,11 @@ namespace QuaneRen.MP2003.CommonUnits.GatewayManagement {
 		}
 
 		/// <summary>
-		/// Opens its own context just to reserve the key and disposes it afterwards; the context
-		/// must implement IPrimaryKeyHolder or the cast throws.
+		/// Opens its own context just to reserve the key and disposes it afterwards.
 		/// </summary>
 		protected int ReservePK(string tableName, string fieldName) {
 			using(IDbAccessContext context = ContextManager.CreateContext()) {
-				return ((IPrimaryKeyHolder)context).ReservePK(tableName, fieldName);
+				return context.ReservePK(tableName, fieldName);
 			}
 		}
 	}

@@ -39,7 +39,7 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
         }
         public TimeSpan TimerPeriod
         {
-            get { return timerPeriod; ; }
+            get { return timerPeriod; }
             set
             {
                 lock (timerLocker)

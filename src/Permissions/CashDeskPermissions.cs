@@ -11,8 +11,7 @@ namespace QuaneRen.MP2003.CommonUnits.Permissions
         /// </summary>
         public static Permission GetPermission(CashierPermissions permission)
         {
-            int permissionValue = (int)permission;
-            return new Permission(permissionValue, 0, CashierPermissionDescription.GetShortDescription(permission), String.Empty, String.Empty);
+            return new Permission((int)permission, 0, CashierPermissionDescription.GetShortDescription(permission), String.Empty, String.Empty);
         }
     }
 }

@@ -99,8 +99,7 @@ namespace QuaneRen.MP2003.CommonUnits.PresenterManagement
                     {
                         // Matches by simple interface name; the first type in assembly and type
                         // order wins.
-                        Type tmp = type.GetInterface(presenterType.Name);
-                        if (tmp != null)
+                        if (type.GetInterface(presenterType.Name) != null)
                         {
                             return type;
                         }
