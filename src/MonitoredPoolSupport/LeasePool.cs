@@ -173,7 +173,7 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
         {
             lock (itemsListsLocker)
             {
-                while (idleItems.Count > 0)//Оčищаем список свободных элементов
+                while (idleItems.Count > 0)//Очищаем список свободных элементов
                 {
                     DisposeItem(idleItems.Pop());
                 }
@@ -190,7 +190,7 @@ namespace QuaneRen.MP2003.CommonUnits.MonitoredPoolSupport
                         autoEvent.WaitOne(timeoutForDisposeWait, false);
                         lock (itemsListsLocker)
                         {
-                            while (idleItems.Count > 0)//Оčищаем список свободных элементов
+                            while (idleItems.Count > 0)//Очищаем список свободных элементов
                             {
                                 DisposeItem(idleItems.Pop());
                             }

@@ -26,13 +26,13 @@ namespace QuaneRen.MP2003.CommonUnits.Permissions {
         }
 
 		/// <summary>
-		/// Èäåíòèôèêàòîð
+		/// Идентификатор
 		/// </summary>
 		public int Id {
 			get { return id; }
 		}
         /// <summary>
-        /// Ïðàâà òàáëèöû
+        /// Права таблицы
         /// </summary>
 		public IList<Permission> Permissions {
 			// A read-only wrapper over the live list, so later additions still show through it.
